@@ -12,12 +12,12 @@ public static class Program
         object dataOut;
         string error;
         int status = client.ProgramLogin(new object[] { args[2], args[3] }, out dataOut, out error);
-        Console.WriteLine("ProgramLogin: status " + status + ", output " + "{" + string.Join(", ", (object[])dataOut) + "}" + ", error '" + error + "'");
+        Console.WriteLine("ProgramLogin: status " + status + ", output {" + string.Join(", ", (object[])dataOut) + "}" + ", error '" + error + "'");
         if (status == 0)
         {
             Console.WriteLine("BuscarFechaServidor: " + client.BuscarFechaServidor());
             int count = client.Generic(new object[] { args[2], "Generic" }, out dataOut);
-            Console.WriteLine("Generic: " + count + ", output " + "{" + string.Join(", ", (object[])dataOut) + "}");
+            Console.WriteLine("Generic: " + count + ", output {" + string.Join(", ", (object[])dataOut) + "}");
             int recsOut;
             object parameters = new object[] { args[3] };
             object ownerData = args[2];

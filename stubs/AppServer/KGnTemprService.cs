@@ -53,11 +53,12 @@ namespace AppServer
                 throw new FaultException(call + ": the session has not logged in");
         }
 
-        private void UseProvider(string call, string providerName, params object[] arguments)
+        /// <summary>Answer for the provider calls, whose first argument is the provider's name.</summary>
+        private void UseProvider(string call, params object[] arguments)
         {
             Answer(call, arguments);
-            if (!providerNames.Contains(providerName))
-                providerNames.Add(providerName);
+            if (!providerNames.Contains(arguments[0]))
+                providerNames.Add(arguments[0]);
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
@@ -128,21 +129,21 @@ namespace AppServer
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            UseProvider("AS_ApplyUpdates", ProviderName, ProviderName, Delta, MaxErrors, OwnerData);
+            UseProvider("AS_ApplyUpdates", ProviderName, Delta, MaxErrors, OwnerData);
             ErrorCount = 0;
             return null;
         }
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
-            UseProvider("AS_GetRecords", ProviderName, ProviderName, Count, Options, CommandText, Params, OwnerData);
+            UseProvider("AS_GetRecords", ProviderName, Count, Options, CommandText, Params, OwnerData);
             RecsOut = Count;
             return Show(new object[] { ProviderName, CommandText, Params });
         }
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            UseProvider("AS_DataRequest", ProviderName, ProviderName, Data);
+            UseProvider("AS_DataRequest", ProviderName, Data);
             return Show(Data);
         }
 
@@ -154,19 +155,19 @@ namespace AppServer
 
         public object AS_GetParams(string ProviderName, ref object OwnerData)
         {
-            UseProvider("AS_GetParams", ProviderName, ProviderName, OwnerData);
+            UseProvider("AS_GetParams", ProviderName, OwnerData);
             return OwnerData;
         }
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
-            UseProvider("AS_RowRequest", ProviderName, ProviderName, Row, RequestType, OwnerData);
+            UseProvider("AS_RowRequest", ProviderName, Row, RequestType, OwnerData);
             return Row;
         }
 
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
-            UseProvider("AS_Execute", ProviderName, ProviderName, CommandText, Params, OwnerData);
+            UseProvider("AS_Execute", ProviderName, CommandText, Params, OwnerData);
             Params = CommandText;
         }
     }
