@@ -67,7 +67,9 @@ namespace KGnTemprBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call creates a new channel. The previous one is not closed here.
+            // Each call creates a new channel. The previous one, often faulted, is aborted.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             ServiceWrapper<IKGnTemprWCF> wrapper = new ServiceWrapper<IKGnTemprWCF>(valueA, valueB);
             com = wrapper.Channel;
         }
@@ -98,9 +100,10 @@ namespace KGnTemprBD
 		#region Contratos
 		#region AppServer Contracts
         /// <summary>
-        /// Applies a delta through the provider. On a communication failure or timeout, it
-        /// reconnects, logs in again and retries once. The retry is outside the try block, so a
-        /// second failure reaches the caller as the raw WCF exception.
+        /// Applies a delta through the provider. On a communication failure, it reconnects, logs in
+        /// again and retries once. The retry is outside the try block, so a second failure reaches
+        /// the caller as the raw WCF exception. A timeout is not retried, because the server may
+        /// already have applied the delta.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -129,11 +132,7 @@ namespace KGnTemprBD
             }
             catch (TimeoutException ex)
             {
-                InicializaServer();
-                value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (value == null)
-                    value = DBNull.Value;
-                return value;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -343,7 +342,7 @@ namespace KGnTemprBD
         /// <summary>
         /// Saves the input before the cast and call, so a later reconnect replays exactly these
         /// arguments. The input must be an object array. The return value is the server's status;
-        /// InicializaServer treats 1 as failure.
+        /// InicializaServer treats 1 as failure. A connection failure or timeout also returns 1.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -364,13 +363,13 @@ namespace KGnTemprBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -551,8 +550,9 @@ namespace KGnTemprBD
         }
 
         /// <summary>
-        /// On a communication failure or timeout, this reconnects, logs in again and retries once
-        /// with the same input. A failure during the retry is not caught here.
+        /// On a communication failure, this reconnects, logs in again and retries once with the
+        /// same input. A failure during the retry is not caught here. A timeout is not retried,
+        /// because the server may already have run the statement.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -583,11 +583,7 @@ namespace KGnTemprBD
             }
             catch (TimeoutException ex)
             {
-                InicializaServer();
-                pDataIN2 = (object[])pDataIN;
-                value2 = com.EjecutarSQL(pDataIN2, out pDataOUT2, out  pStError);
-                pDataOUT = pDataOUT2;
-                return value2;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -597,7 +593,7 @@ namespace KGnTemprBD
 
         /// <summary>
         /// Connection failures and timeouts are not retried. They return 0 with an output of 0 and
-        /// the exception text, the same way ProgramLogin does.
+        /// the exception text.
         /// </summary>
         public int Procesar(object pDataIn, out object pDataOut, out string pStError)
         {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using AppServer;
@@ -33,6 +34,7 @@ namespace KGnTemprBD.Tests
 
         public void Dispose()
         {
+            KGnTemprService.Delay = TimeSpan.Zero;
             client.Dispose();
             host.Close();
         }
@@ -50,6 +52,14 @@ namespace KGnTemprBD.Tests
             string error;
             Assert.Equal(0, loggedIn.ProgramLogin(new object[] { "usuario", "clave" }, out output, out error));
             return loggedIn;
+        }
+
+        /// <summary>Makes the server answer after the client's calls have timed out.</summary>
+        private static void AnswerAfterTheTimeout(KGnTempr slow)
+        {
+            IContextChannel channel = (IContextChannel)typeof(KGnTempr).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(slow);
+            channel.OperationTimeout = TimeSpan.FromSeconds(1);
+            KGnTemprService.Delay = TimeSpan.FromSeconds(2);
         }
 
         private void RestartService()
@@ -136,6 +146,10 @@ namespace KGnTemprBD.Tests
             Assert.Equal(0, Login(client).EjecutarSQL(new object[] { "SELECT 1" }, out output, out error));
             Assert.Equal(new object[] { "SELECT 1" }, output);
             Assert.Equal("", error);
+
+            AnswerAfterTheTimeout(client);
+            string printed = Printed(() => Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "UPDATE T" }, out output, out error)));
+            Assert.Single(printed.Split('\n'), line => line.StartsWith("EjecutarSQL"));
         }
 
         [Fact]
@@ -167,6 +181,10 @@ namespace KGnTemprBD.Tests
             object ownerData = "owner";
             Assert.Equal(DBNull.Value, Login(client).AS_ApplyUpdates("Provider", "delta", -1, out errorCount, ref ownerData));
             Assert.Equal(0, errorCount);
+
+            AnswerAfterTheTimeout(client);
+            string printed = Printed(() => Assert.Throws<COMException>(() => client.AS_ApplyUpdates("Provider", "delta", -1, out errorCount, ref ownerData)));
+            Assert.Single(printed.Split('\n'), line => line.StartsWith("AS_ApplyUpdates"));
         }
 
         [Fact]
@@ -258,14 +276,10 @@ namespace KGnTemprBD.Tests
             object output;
             string error;
             // Mono's service takes a new session only once the one before it has sent a call.
-            KGnTempr sql = Login(client);
-            KGnTempr records = Login(Connect());
+            KGnTempr records = Login(client);
             KGnTempr generic = Login(Connect());
             KGnTempr procesar = Login(Connect());
             RestartService();
-
-            Assert.Equal(0, sql.EjecutarSQL(new object[] { "SELECT 2" }, out output, out error));
-            Assert.Equal(new object[] { "SELECT 2" }, output);
 
             int recsOut;
             object parameters = new object[] { "x" };

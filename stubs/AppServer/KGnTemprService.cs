@@ -13,6 +13,9 @@ namespace AppServer
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KGnTemprService : IKGnTemprWCF
     {
+        /// <summary>How long each call waits before it is answered; tests set it to make a client time out.</summary>
+        public static TimeSpan Delay = TimeSpan.Zero;
+
         private bool loggedIn;
         private readonly List<object> providerNames = new List<object>();
 
@@ -49,6 +52,7 @@ namespace AppServer
         private void Answer(string call, params object[] arguments)
         {
             Console.WriteLine(call + " " + Show(arguments));
+            Thread.Sleep(Delay);
             if (!loggedIn && call != "ProgramLogin")
                 throw new FaultException(call + ": the session has not logged in");
         }
