@@ -423,11 +423,9 @@ namespace KGnTemprBD
         /// </summary>
         public DateTime BuscarFechaServidor()
         {
-            DateTime value;
             try
             {
-                value = com.BuscarFechaServidor();
-                return value;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -503,8 +501,7 @@ namespace KGnTemprBD
             try
             {
                 object[] pDataIN1 = (object[])pDataIN;
-                int value =  com.GenerarRMT(pDataIN1);
-                return value;
+                return com.GenerarRMT(pDataIN1);
             }
             catch (FaultException ex)
             {
@@ -559,9 +556,6 @@ namespace KGnTemprBD
             object[] pDataIN1;
             int value;
             object[] pDataOUT1;
-            object[] pDataIN2;
-            object[] pDataOUT2;
-            int value2;
             try
             {
                 pDataIN1 = (object[])pDataIN;
@@ -576,10 +570,10 @@ namespace KGnTemprBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                pDataIN2 = (object[])pDataIN;
-                value2 = com.EjecutarSQL(pDataIN2, out pDataOUT2, out  pStError);
-                pDataOUT = pDataOUT2;
-                return value2;
+                pDataIN1 = (object[])pDataIN;
+                value = com.EjecutarSQL(pDataIN1, out pDataOUT1, out  pStError);
+                pDataOUT = pDataOUT1;
+                return value;
             }
             catch (TimeoutException ex)
             {
@@ -600,7 +594,7 @@ namespace KGnTemprBD
             try
             {
                 object[] pDataIn1 = (object[])pDataIn;
-                object[] pDataOut1; ;
+                object[] pDataOut1;
                 int value = com.Procesar(pDataIn1, out pDataOut1, out pStError);
                 pDataOut = pDataOut1;
                 return value;
