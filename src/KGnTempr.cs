@@ -346,13 +346,13 @@ namespace KGnTemprBD
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
-            object[] g_data_out2;
+            object[] p_data_out1;
             try
             {
                 g_data_in = p_data_in;
-                object[] g_data_in2 = (object[])p_data_in;
-                int value = com.ProgramLogin(g_data_in2, out g_data_out2, out p_txtError);
-                p_data_out = g_data_out2;
+                object[] p_data_in1 = (object[])p_data_in;
+                int value = com.ProgramLogin(p_data_in1, out p_data_out1, out p_txtError);
+                p_data_out = p_data_out1;
                 return value;
             }
             catch (FaultException ex)
